@@ -20,6 +20,7 @@ namespace KNmLipriBD.ServiceReference {
     [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmLipriWCF/AS_DataRequest", ReplyAction="http://kactus/IKNmLipriWCF/AS_DataRequestResponse")]
     object AS_DataRequest(string ProviderName, object[] Data);
 
+    [System.ServiceModel.ServiceKnownType(typeof(object[]))]
     [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmLipriWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmLipriWCF/AS_GetProviderNamesResponse")]
     object AS_GetProviderNames();
 
