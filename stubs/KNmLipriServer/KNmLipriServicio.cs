@@ -1,6 +1,6 @@
 // Sustituto (stand-in) del servicio IKNmLipriWCF del servidor de aplicaciones, que es del
-// fabricante y no se puede tener. Un objeto por sesion. Las tablas de los proveedores viven
-// en memoria, compartidas por todas las sesiones; lo demas responde con lo que recibe.
+// fabricante y no se puede tener. Un objeto por sesión. Las tablas de los proveedores viven
+// en memoria, compartidas por todas las sesiones; lo demás responde con lo que recibe.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +20,7 @@ namespace KNmLipriServer
       if (string.IsNullOrEmpty(usuario))
       {
         pDataOUT = null;
-        pStError = "Debe indicar el usuario para iniciar la sesion";
+        pStError = "Debe indicar el usuario para iniciar la sesión";
         return 1;
       }
       Usuario = usuario;

@@ -1,9 +1,9 @@
 // Sustituto (stand-in) del servidor de aplicaciones que atiende el servicio IKNmLipriWCF por
-// net.tcp. El servidor real es del fabricante y aqui no hay host WCF para .NET 10, asi que este
-// programa habla el framing de net.tcp (sesion duplex) y lee y escribe los mensajes con el
+// net.tcp. El servidor real es del fabricante y aquí no hay host WCF para .NET 10, así que este
+// programa habla el framing de net.tcp (sesión duplex) y lee y escribe los mensajes con el
 // codificador binario del propio paquete cliente de WCF.
 // Uso: dotnet run --project stubs/KNmLipriServer -- PUERTO [SEGUNDOS]
-// SEGUNDOS: inactividad tras la que cierra la sesion (600 por defecto).
+// SEGUNDOS: inactividad tras la que cierra la sesión (600 por defecto).
 using System;
 using System.IO;
 using System.Linq;
@@ -39,7 +39,7 @@ namespace KNmLipriServer
       }
     }
 
-    // Una conexion es una sesion: preambulo, mensajes (SizedEnvelope) y End.
+    // Una conexión es una sesión: preámbulo, mensajes (SizedEnvelope) y End.
     private static void Atender(TcpClient cliente)
     {
       using (cliente)
@@ -92,7 +92,7 @@ namespace KNmLipriServer
       {
         if (operacion != "ProgramLogin" && servicio.Usuario == null)
         {
-          throw new FaultException("La sesion no ha sido iniciada, por favor ingrese nuevamente");
+          throw new FaultException("La sesión no ha sido iniciada, por favor ingrese nuevamente");
         }
         var resultado = metodo.Invoke(servicio, BindingFlags.DoNotWrapExceptions, null, argumentos, null);
         var respuestaXml = new XDocument();

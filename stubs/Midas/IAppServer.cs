@@ -1,6 +1,6 @@
 // Sustituto (stand-in) de la interfaz IAppServer de la biblioteca de tipos MIDAS, por la que
-// un cliente Delphi llega a su servidor de aplicaciones. Esa biblioteca es codigo externo que
-// ningun registro sirve; aqui solo estan los siete miembros AS_ que KNmLipri implementa, con
+// un cliente Delphi llega a su servidor de aplicaciones. Esa biblioteca es código externo que
+// ningún registro sirve; aquí solo están los siete miembros AS_ que KNmLipri implementa, con
 // las firmas que usa.
 namespace Midas
 {

@@ -28,7 +28,7 @@ namespace KNmLipriBD.Tests
       var lipri = new KNmLipri();
       lipri.Set_Appserver("localhost", g_servidor.Puerto);
       Assert.Equal(1, lipri.ProgramLogin(new object[] { "" }, out _, out var txtError));
-      Assert.Equal("Debe indicar el usuario para iniciar la sesion", txtError);
+      Assert.Equal("Debe indicar el usuario para iniciar la sesión", txtError);
       Assert.Equal(0, lipri.ProgramLogin(new object[] { "ANA", "clave" }, out var dataOut, out txtError));
       Assert.Equal(new object[] { "ANA", "clave" }, dataOut);
     }
@@ -112,7 +112,7 @@ namespace KNmLipriBD.Tests
       var lipri = new KNmLipri();
       lipri.Set_Appserver("localhost", g_servidor.Puerto);
       var e = Assert.Throws<COMException>(() => lipri.BuscarFechaServidor());
-      Assert.Equal("La sesion no ha sido iniciada, por favor ingrese nuevamente", e.Message);
+      Assert.Equal("La sesión no ha sido iniciada, por favor ingrese nuevamente", e.Message);
     }
 
     [Fact]

@@ -29,7 +29,7 @@ namespace KNmLipriBD.Tests
       g_proceso = Process.Start(inicio);
       if (g_proceso.StandardOutput.ReadLine() == null)
       {
-        throw new InvalidOperationException("El servidor no inicio");
+        throw new InvalidOperationException("El servidor no inició");
       }
       g_proceso.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
     }
