@@ -7,10 +7,10 @@ namespace KactusDiscovery
   {
     public T Channel { get; private set; }
 
-    public ServiceWrapper(string valueA, string valueB)
+    public ServiceWrapper(string pStServidor, string pStPuerto)
     {
       var binding = new NetTcpBinding(SecurityMode.None);
-      var address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+      var address = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name);
       Channel = new ChannelFactory<T>(binding, address).CreateChannel();
     }
   }

@@ -9,7 +9,7 @@ namespace KNmLipriBD
     [Guid("B3F479F1-AA3B-4098-9FD6-C77D8B4FA2DA"), ComVisible(true)]
     public interface IKNmLipri
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -34,8 +34,8 @@ namespace KNmLipriBD
       private object g_data_in;
       private object g_data_out;
       private string g_Txterror;
-      private string g_valueA;
-      private string g_valueB;
+      private string g_Servidor;
+      private string g_Puerto;
 
       #endregion
 
@@ -744,19 +744,19 @@ namespace KNmLipriBD
       private void InicializaServer()
       {
 
-        Set_Appserver(g_valueA, g_valueB);
+        Set_Appserver(g_Servidor, g_Puerto);
         if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
         {
           throw new COMException(g_Txterror);
         }
       }
         
-      public void Set_Appserver(string valueA, string valueB)
+      public void Set_Appserver(string pStServidor, string pStPuerto)
         {
 
-          g_valueA = valueA;
-          g_valueB = valueB;
-          com = new ServiceWrapper<IKNmLipriWCF>(valueA, valueB).Channel;
+          g_Servidor = pStServidor;
+          g_Puerto = pStPuerto;
+          com = new ServiceWrapper<IKNmLipriWCF>(pStServidor, pStPuerto).Channel;
         }
 
       void OnChannelFaulted(object sender, EventArgs e)
