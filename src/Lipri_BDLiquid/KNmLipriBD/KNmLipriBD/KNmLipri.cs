@@ -80,14 +80,14 @@ namespace KNmLipriBD
         catch (TimeoutException )
         {
           InicializaServer();
-          var objResult1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-          if (objResult1 == null)
+          objResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+          if (objResult == null)
           {
             return DBNull.Value;
           }
           else
           {
-            return objResult1;
+            return objResult;
           }
         }
         catch (Exception e)
