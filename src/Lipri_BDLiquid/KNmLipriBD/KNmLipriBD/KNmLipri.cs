@@ -311,9 +311,9 @@ namespace KNmLipriBD
           
           object[] objArgIN = (object[])p_data_in;
           object[] objArgOUT;
-          int var = com.ProgramLogin(objArgIN, out objArgOUT, out p_txtError);
+          int intResult = com.ProgramLogin(objArgIN, out objArgOUT, out p_txtError);
           p_data_out = objArgOUT;
-          return var;
+          return intResult;
         }
         catch (FaultException e)
         {
@@ -356,9 +356,9 @@ namespace KNmLipriBD
         try
         {
           object[] objArgOUT;
-          var var = com.Generic(objArgIN, out objArgOUT);
+          var intResult = com.Generic(objArgIN, out objArgOUT);
           pDataOUT = objArgOUT;
-          return var;
+          return intResult;
          
         }
         catch (FaultException e)
@@ -385,8 +385,7 @@ namespace KNmLipriBD
        
         try
         {
-          var var = com.BuscarFechaServidor();
-          return var;
+          return com.BuscarFechaServidor();
           
         }
         catch (FaultException e)
@@ -470,8 +469,7 @@ namespace KNmLipriBD
         try
         {
           var dataIN = (object[]) pDataIN;
-          var var = com.GenerarRMT(dataIN);
-          return var;
+          return com.GenerarRMT(dataIN);
         }
         catch (FaultException e)
         {
@@ -527,9 +525,9 @@ namespace KNmLipriBD
           var dataIN = (object[]) pDataIN;
           
           object[] objArgOUT;
-          var var = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
+          var intResult = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
           pDataOUT = objArgOUT;
-          return var;
+          return intResult;
         }
         catch (FaultException e)
         {
@@ -540,18 +538,18 @@ namespace KNmLipriBD
           InicializaServer();
           var dataIN = (object[])pDataIN;
           object[] objArgOUT;
-          var var = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
+          var intResult = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
           pDataOUT = objArgOUT;
-          return var;
+          return intResult;
         }
         catch (TimeoutException)
         {
          InicializaServer();
           var dataIN = (object[])pDataIN;
           object[] objArgOUT;
-          var var = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
+          var intResult = com.EjecutarSQL(dataIN, out objArgOUT, out pStError);
           pDataOUT = objArgOUT;
-          return var;
+          return intResult;
         }
         catch (Exception e)
         {
@@ -567,9 +565,9 @@ namespace KNmLipriBD
         {
           object[] objArg = (object[]) pDataIn;
           object[] objArgOut;
-          int var = com.Procesar(objArg, out objArgOut, out pStError);
+          int intResult = com.Procesar(objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
 
         }
         catch (FaultException e)
@@ -603,9 +601,9 @@ namespace KNmLipriBD
         {
           object[] objArg = (object[]) pDataIn;
           object[] objArgOut;
-          int var = com.Progreso(objArg, out objArgOut, out pStError);
+          int intResult = com.Progreso(objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
 
 
         }
@@ -618,18 +616,18 @@ namespace KNmLipriBD
           InicializaServer();
           object[] objArg = (object[])pDataIn;
           object[] objArgOut;
-          int var = com.Progreso(objArg, out objArgOut, out pStError);
+          int intResult = com.Progreso(objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
         }
         catch (TimeoutException)
         {
             InicializaServer();
             object[] objArg = (object[])pDataIn;
             object[] objArgOut;
-            int var = com.Progreso(objArg, out objArgOut, out pStError);
+            int intResult = com.Progreso(objArg, out objArgOut, out pStError);
             pDataOut = objArgOut;
-            return var;
+            return intResult;
 
         }
       catch (Exception e)
@@ -645,9 +643,9 @@ namespace KNmLipriBD
         {
           object[] objArg = (object[]) pDataIn;
           object[] objArgOut;
-          int var = com.ConfirmarSimulacion(objArg, out objArgOut, out pStError);
+          int intResult = com.ConfirmarSimulacion(objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
 
         }
         catch (FaultException e)
@@ -676,9 +674,9 @@ namespace KNmLipriBD
         {
           object[] objArg = (object[]) pDataIn;
           object[] objArgOut;
-          int var = com.AsignarLotes(objArg, out objArgOut, out pStError);
+          int intResult = com.AsignarLotes(objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
 
 
         }
@@ -707,9 +705,9 @@ namespace KNmLipriBD
         {
           object[] objArg = (object[]) pDataIn;
           object[] objArgOut;
-          int var = com.ExecRemoteFunction(FunctionName, objArg, out objArgOut, out pStError);
+          int intResult = com.ExecRemoteFunction(FunctionName, objArg, out objArgOut, out pStError);
           pDataOut = objArgOut;
-          return var;
+          return intResult;
 
         }
         catch (FaultException e)
