@@ -160,8 +160,7 @@ namespace KNmLipriBD
 
         try
         {
-          var objResult = com.AS_DataRequest(ProviderName, objArg);
-          return objResult;
+          return com.AS_DataRequest(ProviderName, objArg);
           
         }
         catch (FaultException e)
@@ -171,8 +170,7 @@ namespace KNmLipriBD
         catch (CommunicationException )
         {
           InicializaServer();
-          var objResult = com.AS_DataRequest(ProviderName, objArg);
-          return objResult;
+          return com.AS_DataRequest(ProviderName, objArg);
         }
         catch (TimeoutException e)
         {
@@ -190,8 +188,7 @@ namespace KNmLipriBD
         
         try
         {
-          var objResult = com.AS_GetProviderNames();
-          return objResult;
+          return com.AS_GetProviderNames();
           
         }
         catch (FaultException e)
@@ -201,8 +198,7 @@ namespace KNmLipriBD
         catch (CommunicationException )
         {
           InicializaServer();
-          var objResult = com.AS_GetProviderNames();
-          return objResult;
+          return com.AS_GetProviderNames();
         }
         catch (TimeoutException e)
         {
@@ -219,8 +215,7 @@ namespace KNmLipriBD
       {
         try
         {
-          var objResult = com.AS_GetParams(ProviderName, ref OwnerData);
-          return objResult;
+          return com.AS_GetParams(ProviderName, ref OwnerData);
           
         }
         catch (FaultException e)
@@ -230,8 +225,7 @@ namespace KNmLipriBD
         catch (CommunicationException )
         {
           InicializaServer();
-          var objResult = com.AS_GetParams(ProviderName, ref OwnerData);
-          return objResult;
+          return com.AS_GetParams(ProviderName, ref OwnerData);
         }
         catch (TimeoutException e)
         {
@@ -249,8 +243,7 @@ namespace KNmLipriBD
        
         try
         {
-          var objResult = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-          return objResult;
+          return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
           
         }
         catch (FaultException e)
@@ -260,8 +253,7 @@ namespace KNmLipriBD
         catch (CommunicationException )
         {
           InicializaServer();
-          var objResult = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-          return objResult;
+          return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
         }
         catch (TimeoutException e)
         {
